@@ -1,5 +1,6 @@
 // Stand-in for the Kactus application server's service, which can't be had here: one instance per
 // session, a login that remembers the user, and answers built from each call's inputs.
+// IncludeExceptionDetailInFaults: without it Mono's WCF sends a generic text instead of the fault's message.
 using System;
 using System.Linq;
 using System.ServiceModel;
