@@ -70,18 +70,9 @@ namespace KNmIdexcBD
                     return data;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (data == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return data;
-                }
+                throw (new COMException(ex.GetType().FullName + Message));
             }
 			catch(Exception ex)
 			{
@@ -493,13 +484,9 @@ namespace KNmIdexcBD
                 pDataOUT = objDataOUT;
                 return data;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                objDataIN = (object[])pDataIN;
-                data = com.EjecutarSQL(objDataIN, out objDataOUT, out pStError);
-                pDataOUT = objDataOUT;
-                return data;
+                throw (new COMException(ex.GetType().FullName + "  " + Message));
             }
 			catch(Exception ex)
             { 

@@ -14,7 +14,7 @@ namespace AppServer
 		{
 			string address = args.Length > 0 ? args[0] : "net.tcp://localhost:8090/KNmIdexcWCF";
 			ServiceHost host = new ServiceHost(typeof(AppServiceWcf));
-			host.AddServiceEndpoint(typeof(IAppServiceWcf), new NetTcpBinding(SecurityMode.None), address);
+			host.AddServiceEndpoint(typeof(IAppServiceWcf), new NetTcpBinding(SecurityMode.Transport), address);
 			host.Open();
 			Console.WriteLine("Servidor de aplicaciones escuchando en " + address);
 			Thread.Sleep(Timeout.Infinite);

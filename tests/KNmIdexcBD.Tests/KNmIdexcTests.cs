@@ -1,6 +1,9 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using KNmIdexcBD;
 using KNmIdexcBD.ServiceReference;
 using Midas;
@@ -26,7 +29,7 @@ public class KNmIdexcTests : IDisposable
 	static ServiceHost Open()
 	{
 		ServiceHost opened = new ServiceHost(typeof(AppServer.AppServiceWcf));
-		opened.AddServiceEndpoint(typeof(IAppServiceWcf), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8091/KNmIdexcWCF");
+		opened.AddServiceEndpoint(typeof(IAppServiceWcf), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:8091/KNmIdexcWCF");
 		opened.Open();
 		return opened;
 	}
@@ -168,6 +171,8 @@ public class KNmIdexcTests : IDisposable
 		Assert.Contains("ProgramLogin", ex.Message);
 	}
 
+	// Under Mono a dropped session arrives as a TimeoutException, which the updates report instead of
+	// sending again (TimedOutWritesAreReportedAndNotSentAgain), so only the reads are retried here.
 	[Fact]
 	public void DroppedSessionIsRecoveredByLoggingInAgain()
 	{
@@ -178,11 +183,51 @@ public class KNmIdexcTests : IDisposable
 		string error;
 		Assert.Equal("dsp: select [2026]", server.AS_GetRecords("dsp", -1, out count, 0, "select", ref parameters, ref ownerData));
 		DropSession();
-		Assert.Equal(DBNull.Value, server.AS_ApplyUpdates("dsp", "delta", 0, out count, ref ownerData));
-		DropSession();
-		Assert.Equal(1, server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
-		DropSession();
 		Assert.Equal(1, server.Progreso(new object[] { "P" }, out dataOut, out error));
+	}
+
+	// The server takes longer than the client waits, but still carries the call out.
+	class SlowServer : StringWriter
+	{
+		public override void WriteLine(string value)
+		{
+			base.WriteLine(value);
+			Thread.Sleep(500);
+		}
+	}
+
+	void ShortenTimeout()
+	{
+		object channel = typeof(KNmIdexc).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+		((IContextChannel)channel).OperationTimeout = TimeSpan.FromMilliseconds(200);
+	}
+
+	[Fact]
+	public void TimedOutWritesAreReportedAndNotSentAgain()
+	{
+		TextWriter output = Console.Out;
+		SlowServer received = new SlowServer();
+		try
+		{
+			Login();
+			Console.SetOut(received);
+			ShortenTimeout();
+			int errorCount;
+			object ownerData = "", dataOut;
+			string error;
+			Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => server.AS_ApplyUpdates("dsp", "delta", 0, out errorCount, ref ownerData)).Message);
+			server.Set_Appserver("localhost:8091", "KNmIdexcWCF");
+			Login();
+			ShortenTimeout();
+			Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "insert" }, out dataOut, out error)).Message);
+			string log = received.ToString();
+			Assert.Equal(1, log.Split(new[] { "AS_ApplyUpdates(" }, StringSplitOptions.None).Length - 1);
+			Assert.Equal(1, log.Split(new[] { "EjecutarSQL(" }, StringSplitOptions.None).Length - 1);
+		}
+		finally
+		{
+			Console.SetOut(output);
+		}
 	}
 
 	[Fact]
