@@ -12,7 +12,7 @@ namespace KNmIdexcBD
 	[GuidAttribute("7B6237E8-D347-47DB-B092-BE24CB049CE8"), ComVisibleAttribute(true)]
 	public interface IKNmIdexc
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string server, string service);
 		int ProgramLogin(object p_data_in, out Object p_data_out, out  string p_txtError);
 		int Generic(object pDataIN, out object pDataOUT);
 		DateTime BuscarFechaServidor();
@@ -37,7 +37,7 @@ namespace KNmIdexcBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA, g_valueB;
+		private string g_server, g_service;
 
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out  int ErrorCount, ref object OwnerData)
 		{
@@ -597,18 +597,18 @@ namespace KNmIdexcBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string server, string service)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
-            this.com = new ServiceWrapper<IAppServiceWcf>(valueA, valueB).Channel;
+			g_server = server;
+			g_service = service;
+            this.com = new ServiceWrapper<IAppServiceWcf>(server, service).Channel;
 		}
 
 		private void OnChannelFaulted(object sender, EventArgs e)
