@@ -412,8 +412,7 @@ namespace KNmIdexcBD
 			try
 			{
                 object[] objDataIN = (object[])pDataIN;
-                int data = com.GenerarRMT(objDataIN);
-				return data;
+				return com.GenerarRMT(objDataIN);
 			}
 			catch(FaultException ex)
 			{
